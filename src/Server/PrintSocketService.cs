@@ -157,7 +157,14 @@ namespace WebPrintServer.Server
 
         private void PrintWebPage(LocalPrintObject lpo)
         {
-
+            using (var client = new System.Net.WebClient())
+            {
+                foreach (var uri in lpo.Content.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Where(l => !l.StartsWith("#")))
+                {
+                    var page = client.DownloadString(uri).Replace("\r\n", "\n").Replace("\n", "\r\n");
+                    PrintText(new LocalPrintObject { Content = page, Font = lpo.Font, FontSize = lpo.FontSize });
+                }
+            }
         }
 
     }
