@@ -69,11 +69,11 @@ namespace WebPrintServer.Tests
         public void WrongContentType_PrintsNothingAndRestoresTheSystemPrinter()
         {
             Desktop.Pick(Desktop.Window, "SpecialtyPrinters", "Labels", "btnSetSpecialtyPrinter");
-            string[] before = Desktop.Jobs("all", "all");
+            string[] before = Desktop.Jobs("", "all");
 
             Assert.Equal("BAD CONTENT TYPE", Send(new LocalPrintObject { PrintTarget = TargetPrinter.specialty, ContentType = "application/pdf", Content = "%PDF" }));
 
-            Assert.Equal(before, Desktop.Jobs("all", "all"));
+            Assert.Equal(before, Desktop.Jobs("", "all"));
             AssertSystemPrinterIsDefault();
         }
 
@@ -94,7 +94,6 @@ namespace WebPrintServer.Tests
         [InlineData("HELLO\r\n\r\n")]
         public void UnservedRequest_IsABadRequest(string request)
         {
-            PrinterSelect window = Desktop.Window;
             using (var client = new TcpClient("localhost", Desktop.Port))
             {
                 byte[] bytes = Encoding.ASCII.GetBytes(request);
