@@ -82,12 +82,12 @@ namespace WebPrintServer
             {
                 ApplicationPrinters.SelectedIndex = ApplicationPrinters.FindString(_applicationPrinter);
             }
-            _applicationPrinter = (string)ApplicationPrinters.SelectedValue;
+            _applicationPrinter = (string)ApplicationPrinters.SelectedValue ?? _applicationPrinter;
             if (!string.IsNullOrWhiteSpace(_specialtyPrinter))
             {
                 SpecialtyPrinters.SelectedIndex = SpecialtyPrinters.FindString(_specialtyPrinter);
             }
-            _specialtyPrinter = (string)SpecialtyPrinters.SelectedValue;
+            _specialtyPrinter = (string)SpecialtyPrinters.SelectedValue ?? _specialtyPrinter;
             SaveDefaultPrinters();
         }
 

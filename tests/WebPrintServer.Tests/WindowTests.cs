@@ -81,6 +81,15 @@ namespace WebPrintServer.Tests
                 Assert.Equal(application, Desktop.Control<TextBox>(restarted, "textApplicationPrinter").Text);
                 Assert.Equal(specialty, Desktop.Control<TextBox>(restarted, "textSpecialtyPrinter").Text);
             }
+
+            // a saved printer that is not installed at a start stays saved
+            Properties.Settings.Default.SpecialtyPrinter = "Removed";
+            Properties.Settings.Default.Save();
+            using (Desktop.Open())
+            {
+                Properties.Settings.Default.Reload();
+                Assert.Equal("Removed", Properties.Settings.Default.SpecialtyPrinter);
+            }
         }
     }
 }
