@@ -87,10 +87,10 @@ namespace WebPrintServer.Server
             //using directive will ensure Graphic objects are freed after use
             using (Graphics g = Graphics.FromImage(new Bitmap(300, 300))) //Create a virtual drawing area to perform calculations
             {
-                using (Font pf = new Font(localPrintObject.Font, localPrintObject.FontSize, FontStyle.Regular, GraphicsUnit.Inch))
+                using (Font pf = new Font(localPrintObject.Font, localPrintObject.FontSize, FontStyle.Regular, GraphicsUnit.Point))
                 {
                     SizeF size = g.MeasureString("SAMPLETEXT", pf);
-                    lpp = (int)(90d * printDoc.DefaultPageSettings.PrintableArea.Height / size.Height);
+                    lpp = (int)(g.DpiY / 100d * printDoc.DefaultPageSettings.PrintableArea.Height / size.Height);
                 }
             }
 
@@ -142,7 +142,7 @@ namespace WebPrintServer.Server
                     sb.AppendLine(lines[i]);
                     currentlines++;
 
-                    if (currentlines > pagesize)
+                    if (currentlines >= pagesize)
                     {
                         pages.Add(sb.ToString());
                         currentlines = 0;
