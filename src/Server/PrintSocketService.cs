@@ -161,7 +161,12 @@ namespace WebPrintServer.Server
             {
                 foreach (var uri in lpo.Content.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Where(l => !l.StartsWith("#")))
                 {
-                    var page = client.DownloadString(uri).Replace("\r\n", "\n").Replace("\n", "\r\n");
+                    var address = new Uri(uri);
+                    if (address.Scheme != Uri.UriSchemeHttp && address.Scheme != Uri.UriSchemeHttps)
+                    {
+                        throw new ArgumentException("Only http and https pages are printed: " + uri);
+                    }
+                    var page = client.DownloadString(address).Replace("\r\n", "\n").Replace("\n", "\r\n");
                     PrintText(new LocalPrintObject { Content = page, Font = lpo.Font, FontSize = lpo.FontSize });
                 }
             }
