@@ -25,11 +25,11 @@ namespace WebPrintServer.Server
         /// <param name="tcpClient">The TCP client.</param>
         /// <param name="header">The HTTP header.</param>
         /// <param name="logger">The logger.</param>
-        /// <param name="_ps">The printer selection form.</param>
-        public PrintSocketService(Stream stream, TcpClient tcpClient, string header, Logger logger, PrinterSelect _ps)
+        /// <param name="printerSelection">The printer selection form.</param>
+        public PrintSocketService(Stream stream, TcpClient tcpClient, string header, Logger logger, PrinterSelect printerSelection)
             : base(stream, tcpClient, header, true, logger)
         { 
-            _printerSelection = _ps;
+            _printerSelection = printerSelection;
            _logger = logger;
         }
 

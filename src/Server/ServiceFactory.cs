@@ -10,11 +10,11 @@ namespace WebPrintServer.Server
         readonly string _webRoot;
         PrinterSelect _printerSelect;
 
-        public ServiceFactory(string webRoot, Logger _log, PrinterSelect ps)
+        public ServiceFactory(string webRoot, Logger logger, PrinterSelect printerSelect)
         {
             _webRoot = webRoot;
-            _logger = _log;
-            _printerSelect = ps;
+            _logger = logger;
+            _printerSelect = printerSelect;
         }
         /// <summary>
         /// Creates the instance.
