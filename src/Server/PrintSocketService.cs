@@ -98,13 +98,13 @@ namespace WebPrintServer.Server
             var currentPage = 0;
             var end = pages.Length;
 
-            printDoc.PrintPage += (sender1, e1) =>
+            printDoc.PrintPage += (sender, e) =>
                 {
-                    e1.Graphics.DrawString(pages[currentPage], new Font(localPrintObject.Font, localPrintObject.FontSize), Brushes.Black, new RectangleF(0, 0, printDoc.DefaultPageSettings.PrintableArea.Width, printDoc.DefaultPageSettings.PrintableArea.Height));
+                    e.Graphics.DrawString(pages[currentPage], new Font(localPrintObject.Font, localPrintObject.FontSize), Brushes.Black, new RectangleF(0, 0, printDoc.DefaultPageSettings.PrintableArea.Width, printDoc.DefaultPageSettings.PrintableArea.Height));
                     if (++currentPage < end)
                     {
                         // Keep printing if there are more pages
-                        e1.HasMorePages = true;
+                        e.HasMorePages = true;
                     }
                 };
 
