@@ -107,7 +107,7 @@ namespace WebPrintServer
 
             foreach (ManagementObject printer in searcher.Get())
             {
-                var name = printer.GetPropertyValue("Name").ToString(); ;
+                var name = printer.GetPropertyValue("Name").ToString();
                 bool isDefault = (bool)printer.GetPropertyValue("Default");
                 _printers.Add(name);
                 if (isDefault)
